@@ -1,0 +1,19 @@
+public abstract class BaseSingleton< T > where T : new()
+{
+	private static T instance;
+
+	protected BaseSingleton()
+	{
+	}
+
+	public static T Instance
+	{
+		get
+		{
+			if( instance == null )
+				instance = default(T) != null ? default(T) : new T();
+			
+			return instance;
+		}
+	}
+}
