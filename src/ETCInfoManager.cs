@@ -27,7 +27,7 @@ public class ETCInfoManager : BaseSingleton< ETCInfoManager>
 
 	public void SetRemoveAdd()
 	{
-		int tBuyState = PlayerPrefs.GetInt( StoreManager.BUY_STRING_ );
+		int tBuyState = PlayerPrefs.GetInt( StoreManager.BUY_STRING_ ) + PlayerPrefs.GetInt( StoreManager2.BUY_STRING_ );
 		if( tBuyState > 0 )
 			RemoveAd_ = true ; 
 		else

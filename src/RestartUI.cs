@@ -293,6 +293,7 @@ public class RestartUI : MonoBehaviour {
 	public void OnRestart ()
 	{
 		Debug.Log ("OnRestart");
+		BaseSingleton<ETCInfoManager>.Instance.AddRetryCount();
 		Application.LoadLevel ("NewPublicMain");
 	}
 }
