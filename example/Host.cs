@@ -94,10 +94,12 @@ public static class Host
 		if( !go.activeInHierarchy )
 			return null;
 		var label = go.GetComponent<UILabel>();
+		if( label != null )
+			return label.enabled ? label.text : null;
 		var text = go.GetComponent<GUIText>();
+		if( text != null )
+			return text.enabled ? text.text : null;
 		var widget = go.GetComponent<UIWidget>();
-		if( label != null || text != null )
-			return ( label != null ? label.enabled : text.enabled ) ? ( label != null ? label.text : text.text ) : null;
 		if( widget != null )
 			return !widget.enabled ? null : string.Format( CultureInfo.InvariantCulture, "alpha {0:0.##}", widget.alpha ) + ( widget is UISprite sprite ? string.Format( CultureInfo.InvariantCulture, ", fill {0:0.##}", sprite.fillAmount ) : "" );
 		var at = go.transform.position;

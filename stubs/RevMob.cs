@@ -14,13 +14,13 @@ public class RevMob
 		return session;
 	}
 
-	void Send( string method, params object[] args )
+	void Send( string method, string adType = null )
 	{
 		GameObject go = GameObject.Find( objectName );
-		if( go != null && args.Length == 0 )
+		if( go != null && adType == null )
 			go.SendMessage( method );
 		else if( go != null )
-			go.SendMessage( method, args[0] );
+			go.SendMessage( method, adType );
 	}
 
 	public void ShowFullscreen()

@@ -68,8 +68,13 @@ namespace UnityEngine
 			foreach( var b in Behaviours() )
 				if( b.started && b.enabled && Alive( b ) ) Call( b, "Update" );
 			foreach( var r in routines.ToList() )
-				if( r.frame != frame && clock + 1e-6 >= r.until && routines.Contains( r ) && ( !Alive( r.owner ) || !Step( r ) ) )
+			{
+				// One started this frame has already run its first step.
+				if( r.frame == frame || clock + 1e-6 < r.until )
+					continue;
+				if( !Alive( r.owner ) || !Step( r ) )
 					routines.Remove( r );
+			}
 			foreach( var t in timers.Where( t => t.at <= clock + 1e-6 ).ToList() )
 			{
 				timers.Remove( t );
