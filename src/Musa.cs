@@ -415,9 +415,9 @@ public class Musa : MonoBehaviour
 			if( textureDamaged.enabled == false )
 			{
 				textureDamaged.enabled = true;
+				// 텍스쳐 알파 시킴
+				StartCoroutine(damageTextureAlpha(3.0f));
 			}
-			// 텍스쳐 알파 시킴
-			StartCoroutine(damageTextureAlpha(3.0f));
 		}
 	}
 
@@ -428,7 +428,7 @@ public class Musa : MonoBehaviour
 		textureDamaged.alpha = 1.0f;
 
 		// 채력이 떨어져 있는 상황 단 채력바를 over시 for문이 종료됨
-		while ( fsHpBar.fillAmount >=0.0f )
+		while ( fsHpBar.fillAmount > 0.0f )
 		{
 			// alpha Loop
 			if ( 0.0f >= textureDamaged.alpha && bDown)

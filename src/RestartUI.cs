@@ -130,7 +130,7 @@ public class RestartUI : MonoBehaviour {
 			}
 		}
 
-		// Real time is used so the count up still runs when timeScale is 0.
+		// Real time is used so the count up and the pauses between steps still run when timeScale is 0.
 		float fCurTime = Time.realtimeSinceStartup;
 		
 		monsterScore = scorePanelUI.getScore();
@@ -162,7 +162,9 @@ public class RestartUI : MonoBehaviour {
 			yield return new WaitForEndOfFrame();
 		}
 
-		yield return new WaitForSeconds(fShowSpeed);
+		fCurTime = Time.realtimeSinceStartup;
+		while ( Time.realtimeSinceStartup - fCurTime < fShowSpeed )
+			yield return new WaitForEndOfFrame();
 
 		fCurTime = Time.realtimeSinceStartup;
 
@@ -190,7 +192,9 @@ public class RestartUI : MonoBehaviour {
 			yield return new WaitForEndOfFrame();
 		}
 
-		yield return new WaitForSeconds(fShowSpeed);
+		fCurTime = Time.realtimeSinceStartup;
+		while ( Time.realtimeSinceStartup - fCurTime < fShowSpeed )
+			yield return new WaitForEndOfFrame();
 
 		fCurTime = Time.realtimeSinceStartup;
 		
@@ -218,7 +222,9 @@ public class RestartUI : MonoBehaviour {
 			yield return new WaitForEndOfFrame();
 		}
 
-		yield return new WaitForSeconds(fShowSpeed);
+		fCurTime = Time.realtimeSinceStartup;
+		while ( Time.realtimeSinceStartup - fCurTime < fShowSpeed )
+			yield return new WaitForEndOfFrame();
 
 		fCurTime = Time.realtimeSinceStartup;
 		
@@ -250,7 +256,9 @@ public class RestartUI : MonoBehaviour {
 			yield return new WaitForEndOfFrame();
 		}
 
-		yield return new WaitForSeconds(fShowSpeed);
+		fCurTime = Time.realtimeSinceStartup;
+		while ( Time.realtimeSinceStartup - fCurTime < fShowSpeed )
+			yield return new WaitForEndOfFrame();
 
 		lbTotalScore.enabled = true;
 		

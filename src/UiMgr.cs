@@ -279,7 +279,7 @@ public class UiMgr : MonoBehaviour
 
 	public void onHealthPlusClicked ()
 	{
-		if (upgradePoint < hpRequireGold)
+		if (upgradePoint < hpRequireGold || hpLevel >= Upgrade.UPGRADE_DATA.GetLength(0))
 			return;
 		
 		hpLevel = hpLevel + 1;
@@ -296,7 +296,7 @@ public class UiMgr : MonoBehaviour
 	
 	public void onPowerPlusClicked ()
 	{
-		if (upgradePoint < powerRequireGold)
+		if (upgradePoint < powerRequireGold || powerLevel >= Upgrade.UPGRADE_DATA.GetLength(0))
 			return;
 		
 		powerLevel = powerLevel + 1;

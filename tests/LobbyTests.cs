@@ -52,6 +52,17 @@ public class LobbyTests : GameTest
 	}
 
 	[Fact]
+	public void UpgradeStopsAtTheLastLevelOfTheTable()
+	{
+		Lobby();
+		PlayerPrefs.SetInt( "ABILITY_HEALTH_LEVEL", 30 );
+		PlayerPrefs.SetInt( "ABILITY_POWER_LEVEL", 30 );
+		PlayerPrefs.SetInt( "ABILITY_POINT", 100000 );
+		Run( "send UIMgr onUpgradeClicked", "send UIMgr onHealthPlusClicked", "send UIMgr onPowerPlusClicked" );
+		Assert.Equal( new[] { 30, 30, 100000 }, new[] { "ABILITY_HEALTH_LEVEL", "ABILITY_POWER_LEVEL", "ABILITY_POINT" }.Select( PlayerPrefs.GetInt ) );
+	}
+
+	[Fact]
 	public void RankShowsTheLeaderboard()
 	{
 		Lobby();

@@ -27,6 +27,16 @@ public class ResultTests : GameTest
 	}
 
 	[Fact]
+	public void ResultRunsOnRealTimeWhileTheGameIsPaused()
+	{
+		Lobby();
+		Fight( false );
+		Assert.Contains( "GameResult shown", Run( Die, "wait 3.1" ) );
+		Time.timeScale = 0;
+		Assert.Contains( "Btn_Restart shown", Run( "wait 5" ) );
+	}
+
+	[Fact]
 	public void OnlyAHigherTotalIsStoredAndReported()
 	{
 		Lobby();

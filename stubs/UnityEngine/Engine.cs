@@ -18,7 +18,7 @@ namespace UnityEngine
 		static List<(double at, Action act)> timers = new List<(double, Action)>();
 		static Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 		internal static string pendingLevel;
-		internal static double clock;
+		internal static double clock, scaledClock;
 		static int frame;
 
 		// What the engine and the plug-ins printed since the host last read it.
@@ -60,7 +60,8 @@ namespace UnityEngine
 		{
 			frame++;
 			clock += dt;
-			Time.deltaTime = dt;
+			scaledClock += dt * Time.timeScale;
+			Time.deltaTime = dt * Time.timeScale;
 			foreach( var b in Behaviours() )
 				if( !b.awoken && Alive( b ) ) { b.awoken = true; Call( b, "Awake" ); }
 			foreach( var b in Behaviours() )
@@ -70,7 +71,7 @@ namespace UnityEngine
 			foreach( var r in routines.ToList() )
 			{
 				// One started this frame has already run its first step.
-				if( r.frame == frame || clock + 1e-6 < r.until )
+				if( r.frame == frame || scaledClock + 1e-6 < r.until )
 					continue;
 				if( !Alive( r.owner ) || !Step( r ) )
 					routines.Remove( r );
@@ -122,7 +123,7 @@ namespace UnityEngine
 		{
 			bool more = false;
 			Guard( () => more = r.it.MoveNext() );
-			r.until = more && r.it.Current is WaitForSeconds w ? clock + w.seconds : 0;
+			r.until = more && r.it.Current is WaitForSeconds w ? scaledClock + w.seconds : 0;
 			return more;
 		}
 

@@ -73,10 +73,12 @@ namespace UnityEngine
 		public static Vector3 insideUnitSphere => new Vector3( Range( -1f, 1f ), Range( -1f, 1f ), Range( -1f, 1f ) ) * 0.57f;
 	}
 
-	// One clock, advanced by the host's frames.
+	// Real time is the host's frames; deltaTime and WaitForSeconds are scaled by timeScale.
 	public static class Time
 	{
 		public static float deltaTime;
+
+		public static float timeScale = 1f;
 
 		public static float realtimeSinceStartup => (float)Engine.clock;
 	}
