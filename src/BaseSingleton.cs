@@ -11,7 +11,7 @@ public abstract class BaseSingleton< T > where T : new()
 		get
 		{
 			if( instance == null )
-				instance = default(T) != null ? default(T) : new T();
+				instance = new T();
 			
 			return instance;
 		}

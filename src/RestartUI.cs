@@ -107,12 +107,12 @@ public class RestartUI : MonoBehaviour {
 	{
 		// Once 3 retries are counted, the count is reset and a full-screen ad is shown, starting
 		// the ad SDK first when needed.
-		if( false == BaseSingleton<ETCInfoManager>.Instance.IsRemoveAdd() )
+		if( false == ETCInfoManager.Instance.IsRemoveAdd() )
 		{
-			if( BaseSingleton<ETCInfoManager>.Instance.GetRetryCount() >= 3)
+			if( ETCInfoManager.Instance.GetRetryCount() >= 3)
 			{
 				// 초기화
-				BaseSingleton<ETCInfoManager>.Instance.InitRetryCount();
+				ETCInfoManager.Instance.InitRetryCount();
 
 				if (RevMobMgr.revmob != null)
 				{
@@ -301,7 +301,7 @@ public class RestartUI : MonoBehaviour {
 	public void OnRestart ()
 	{
 		Debug.Log ("OnRestart");
-		BaseSingleton<ETCInfoManager>.Instance.AddRetryCount();
+		ETCInfoManager.Instance.AddRetryCount();
 		Application.LoadLevel ("NewPublicMain");
 	}
 }
