@@ -180,7 +180,7 @@ public class Musa : MonoBehaviour
 	void Update ()
 	{
 		//Logic for combo label
-		if ( combo >= 10 && comboTimer > 0 )
+		if ( combo >= ComboStartCount_ && comboTimer > 0 )
 		{
 			comboTimer -= Time.deltaTime;
 			lbCombo.enabled = true;
@@ -343,7 +343,7 @@ public class Musa : MonoBehaviour
 		_isHit = true;
 		
 		//히트 시스템이 들어간 카메라 쉐이크 부르기
-		CameraShake vCS = (CameraShake)Camera.main.GetComponent(typeof(CameraShake));
+		CameraShake vCS = Camera.main.GetComponent<CameraShake>();
 		// A new shake is started only when none is running, so fast hits do not stretch it out.
 		if( vCS.shake <= 0.0f )
 		{
@@ -400,7 +400,7 @@ public class Musa : MonoBehaviour
 		}
 
 		//체력창 그리기 - 현재값/초기값
-		fsHpBar.fillAmount = (float)HP/ (float)initHp;
+		fsHpBar.fillAmount = (float)HP / initHp;
 
 		//피격되면 무적 타임을 주기 위함 무적타임중에는 켜어져 있음
 		InvincibleEffect();
@@ -456,8 +456,6 @@ public class Musa : MonoBehaviour
 
 	public void Attack_Guide_Trail( string name )
 	{
-		Vector3 tmp = this.transform.position;
-
 		// 위치가 있어 축별로 방향을 조정해주어야 하는 것들 있어서 방향별로 나누어 놨습니다.
 		if ( name.CompareTo("Effect/guide_trail_K_attack_03") != 0)
 		{
@@ -536,8 +534,6 @@ public class Musa : MonoBehaviour
 
 	public void Guide_Trail()
 	{
-		Vector3 tmp = this.transform.position; // 캐릭터 위치 정보를 가져옵니다. 
-		
 		string name = "Effect/guide_trail";
 
 		GameObject loadGo = Resources.Load< GameObject >( name );
